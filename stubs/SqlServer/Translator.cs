@@ -1,0 +1,89 @@
+// Part of the SQL Server stand-in: rewrites the T-SQL that the app sends into SQLite's dialect.
+using System.Text;
+using System.Text.RegularExpressions;
+
+namespace SqlServerStandIn
+{
+    public class Translator
+    {
+        const RegexOptions I = RegexOptions.IgnoreCase;
+        static readonly Regex Token = new Regex(@"\s+|--[^\n]*|/\*.*?\*/|N?'(?:[^']|'')*'|\[[^\]]*\]|[A-Za-z_@#][\w@#$]*|\d+(?:\.\d+)?|.", RegexOptions.Singleline);
+        static readonly Regex ForXml = new Regex(@"\(\s*select\s+(.+?)\s+from\s+((?:(?!\(\s*select).)+?)\s*for\s+xml\s+path\s*\(\s*''\s*\)\s*\)", I | RegexOptions.Singleline);
+        readonly HashSet<string> textColumns;
+
+        public Translator(string schema)
+        {
+            textColumns = Regex.Matches(schema, @"(\w+)\s+n?(?:var)?char\b", I).Select(m => m.Groups[1].Value).ToHashSet(StringComparer.OrdinalIgnoreCase);
+        }
+
+        // CREATE TABLE statements: identity, decimals kept as REAL, text compared without regard to case.
+        public string Schema(string ddl)
+        {
+            ddl = Regex.Replace(ddl, @"\bint\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", I);
+            ddl = Regex.Replace(ddl, @"\bdecimal\s*\(", "real(", I);
+            return Regex.Replace(ddl, @"\bn?(?:var)?char\s*\(\s*\d+\s*\)", "$0 COLLATE NOCASE", I);
+        }
+
+        public string Translate(string sql)
+        {
+            sql = Regex.Replace(sql, @"(\[\w+\]|\b\w+)\s*\.\s*(\[dbo\]|dbo)\s*\.", "", I);
+            sql = Regex.Replace(sql, @"\bn?varchar\s*\(\s*max\s*\)", "text", I);
+            sql = Regex.Replace(sql, @"\bISNULL\s*\(", "IFNULL(", I);
+            sql = ForXml.Replace(sql, "(select group_concat($1, '') from $2)");
+            List<string> tokens = Token.Matches(sql).Select(m => m.Value).ToList();
+            StringBuilder result = new StringBuilder();
+            for (int i = 0; i < tokens.Count; i++)
+            {
+                string t = tokens[i];
+                int prev = Significant(tokens, i, -1);
+                int next = Significant(tokens, i, 1);
+                if (t == "+" && (IsText(tokens, prev, false) || IsText(tokens, next, true)))
+                {
+                    t = "||";
+                }
+                else if (t.Equals("UPDATE", StringComparison.OrdinalIgnoreCase) && prev >= 0 && tokens[prev] != ";")
+                {
+                    t = ";" + t;
+                }
+                else if (t.Equals("DELETE", StringComparison.OrdinalIgnoreCase) && next >= 0 && !tokens[next].Equals("FROM", StringComparison.OrdinalIgnoreCase))
+                {
+                    t += " FROM";
+                }
+                result.Append(t);
+            }
+            return result.ToString();
+        }
+
+        static int Significant(List<string> tokens, int i, int step)
+        {
+            for (i += step; i >= 0 && i < tokens.Count; i += step)
+            {
+                string t = tokens[i];
+                if (!(char.IsWhiteSpace(t[0]) || t.StartsWith("--") || t.StartsWith("/*")))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        // A string literal or a character column (the last part of a t1.COLUMN chain) next to a '+'.
+        bool IsText(List<string> tokens, int i, bool forward)
+        {
+            if (i < 0)
+            {
+                return false;
+            }
+            if (tokens[i].StartsWith("'") || tokens[i].StartsWith("N'"))
+            {
+                return true;
+            }
+            while (forward && Significant(tokens, i, 1) is int dot && dot >= 0 && tokens[dot] == ".")
+            {
+                i = Significant(tokens, dot, 1);
+            }
+            int after = Significant(tokens, i, 1);
+            return i >= 0 && textColumns.Contains(tokens[i].Trim('[', ']')) && !(after >= 0 && tokens[after] == "(");
+        }
+    }
+}
