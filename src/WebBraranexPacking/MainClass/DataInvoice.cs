@@ -93,7 +93,7 @@ namespace WebBraranexPacking.MainClass
             mySql += ", cif = " + mm.QT(pl.CIF) + "";
             mySql += ", cf = " + mm.QT(pl.CF) + "";
             mySql += ", ew = " + mm.QT(pl.EXWORD) + "";
-            mySql += ", ddu = " + mm.QT(pl.DDU_NAME) + "";
+            mySql += ", ddu = " + mm.QT(pl.DDU) + "";
             mySql += ", fob_name = " + mm.QT(pl.FOB_NAME) + "";
             mySql += ", cif_name = " + mm.QT(pl.CIF_NAME) + "";
             mySql += ", ew_name = " + mm.QT(pl.EW_NAME) + "";
