@@ -71,6 +71,20 @@ namespace WebBraranexPacking.Tests
         }
 
         [Fact]
+        public void SaveOfOnlyEmptyLinesFailsAndLeavesTheInvoiceAlone()
+        {
+            string key = NewKey();
+            TestDb.Invoice(key);
+            SavePackingList pl = TestDb.PackingList(key);
+            pl.PackingListDes.ForEach(d => d.QUANTITY = 0);
+
+            string[] saved = DataPacking.SavePackingList(pl);
+            Assert.Equal("false", saved[0]);
+            Assert.Empty(Rows(saved[1]));
+            Assert.Equal(DBNull.Value, DataInvoice.dtListInvs("D" + key).Rows[0]["ddu"]);
+        }
+
+        [Fact]
         public void SaveWithItsNumberReplacesTheRowsAndUpdatesTheInvoice()
         {
             string key = NewKey();

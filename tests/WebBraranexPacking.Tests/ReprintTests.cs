@@ -40,12 +40,7 @@ namespace WebBraranexPacking.Tests
             controller.ControllerContext = new ControllerContext(new FakeContext(root, cookie), new RouteData(), controller);
 
             TestDb.Invoice(key);
-            docNo = DataPackingSave();
-        }
-
-        string DataPackingSave()
-        {
-            return MainClass.DataPacking.SavePackingList(TestDb.PackingList(key))[1];
+            docNo = MainClass.DataPacking.SavePackingList(TestDb.PackingList(key))[1];
         }
 
         public void Dispose()
@@ -70,20 +65,18 @@ namespace WebBraranexPacking.Tests
             Assert.Equal("", result.ViewName);
         }
 
-        [Fact]
-        public void ReprintListsHoldTheSavedPackingList()
+        [Theory]
+        [InlineData("Invoice", "invoiceList")]
+        [InlineData("Packing", "packingList")]
+        [InlineData("PartSheet", "partsheetList")]
+        [InlineData("ShippingMark", "shippingmarkList")]
+        public void ReprintListHoldsTheSavedPackingList(string action, string list)
         {
-            foreach (Tuple<ActionResult, string> page in new[]
-            {
-                Tuple.Create(controller.Invoice(), "invoiceList"), Tuple.Create(controller.Packing(), "packingList"),
-                Tuple.Create(controller.PartSheet(), "partsheetList"), Tuple.Create(controller.ShippingMark(), "shippingmarkList")
-            })
-            {
-                DataTable list = (DataTable)((ViewResult)page.Item1).ViewData[page.Item2];
-                DataRow row = list.Select("invoice_no = 'INV" + key + "'").Single();
-                Assert.Equal(docNo, row["DOC_NO"]);
-                Assert.Equal("D" + key, row["document_no"]);
-            }
+            ViewResult result = (ViewResult)typeof(ReprintController).GetMethod(action).Invoke(controller, null);
+
+            DataRow row = ((DataTable)result.ViewData[list]).Select("invoice_no = 'INV" + key + "'").Single();
+            Assert.Equal(docNo, row["DOC_NO"]);
+            Assert.Equal("D" + key, row["document_no"]);
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace WebBraranexPacking.Tests
             DataTable found = DataLogin.Login(new Login { Username = user.Username, Password = "s3cret" });
             Assert.Single(found.Rows);
             Assert.Equal(user.LastName, found.Rows[0]["LastName"]);
+            Assert.Single(DataLogin.Login(new Login { Username = user.Username.ToUpper(), Password = "s3cret" }).Rows);
             Assert.Empty(DataLogin.Login(new Login { Username = user.Username, Password = "wrong" }).Rows);
             Assert.Empty(DataLogin.Login(new Login { Username = "x' or '1'='1", Password = "s3cret" }).Rows);
         }
