@@ -69,10 +69,6 @@ namespace SqlServerStandIn
                             int headers = BitConverter.ToInt32(payload, 0);
                             Send(stream, Batch(Encoding.Unicode.GetString(payload, headers, payload.Length - headers)));
                         }
-                        else if (type == 0x06)
-                        {
-                            Send(stream, Done(0x20, 0));
-                        }
                     }
                 }
                 catch (IOException)
@@ -218,7 +214,7 @@ namespace SqlServerStandIn
                         counts.Add(Math.Max(reader.RecordsAffected, 0));
                     }
                 }
-                catch (Exception ex) when (ex is SqliteException || ex is FormatException || ex is InvalidCastException)
+                catch (SqliteException ex)
                 {
                     Console.WriteLine("error: " + ex.Message + "\n" + sql);
                     w.Error(ex.Message);

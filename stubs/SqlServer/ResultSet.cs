@@ -8,7 +8,7 @@ namespace SqlServerStandIn
 {
     public static class ResultSet
     {
-        enum Kind { Int, BigInt, Decimal, DateTime, Text }
+        enum Kind { Int, Decimal, DateTime, Text }
 
         public static long Write(TdsWriter w, SqliteDataReader reader)
         {
@@ -42,7 +42,6 @@ namespace SqlServerStandIn
                 switch (kinds[i])
                 {
                     case Kind.Int: w.Byte(0x26); w.Byte(4); break;
-                    case Kind.BigInt: w.Byte(0x26); w.Byte(8); break;
                     case Kind.Decimal: w.Byte(0x6A); w.Byte(17); w.Byte(38); w.Byte(scales[i]); break;
                     case Kind.DateTime: w.Byte(0x6F); w.Byte(8); break;
                     default: w.Byte(0xE7); w.UShort(0xFFFF); w.Bytes(TdsWriter.Collation); break;
@@ -66,7 +65,7 @@ namespace SqlServerStandIn
         {
             if (values.Count > 0 && values.All(v => v is long))
             {
-                return values.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? Kind.Int : Kind.BigInt;
+                return Kind.Int;
             }
             if (values.Count > 0 && values.All(v => v is long || v is double))
             {
@@ -109,10 +108,6 @@ namespace SqlServerStandIn
                 case Kind.Int:
                     w.Byte(4);
                     w.Bytes(BitConverter.GetBytes((int)(long)v));
-                    break;
-                case Kind.BigInt:
-                    w.Byte(8);
-                    w.Bytes(BitConverter.GetBytes((long)v));
                     break;
                 case Kind.Decimal:
                     decimal d = ToDecimal(v);
