@@ -16,12 +16,23 @@ namespace SqlServerStandIn
             textColumns = Regex.Matches(schema, @"(\w+)\s+n?(?:var)?char\b", I).Select(m => m.Groups[1].Value).ToHashSet(StringComparer.OrdinalIgnoreCase);
         }
 
-        // CREATE TABLE statements: identity, decimals kept as REAL, text compared without regard to case.
+        // CREATE TABLE statements: identity, decimals kept as REAL and rounded to their scale when written
+        // (half away from zero, by a trigger on the table), text compared without regard to case.
         public string Schema(string ddl)
         {
+            string triggers = "";
+            foreach (Match table in Regex.Matches(ddl, @"CREATE\s+TABLE\s+(\w+)\s*\(((?:[^()]|\([^()]*\))*)\)", I))
+            {
+                string name = table.Groups[1].Value;
+                string set = string.Join(", ", Regex.Matches(table.Groups[2].Value, @"(\w+)\s+decimal\s*\(\s*\d+\s*,\s*(\d+)\s*\)", I).Select(c => c.Groups[1].Value + " = round(" + c.Groups[1].Value + ", " + c.Groups[2].Value + ")"));
+                foreach (string e in set == "" ? new string[0] : new[] { "INSERT", "UPDATE" })
+                {
+                    triggers += "\nCREATE TRIGGER " + name + "_" + e + " AFTER " + e + " ON " + name + " BEGIN UPDATE " + name + " SET " + set + " WHERE rowid = NEW.rowid; END;";
+                }
+            }
             ddl = Regex.Replace(ddl, @"\bint\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", I);
             ddl = Regex.Replace(ddl, @"\bdecimal\s*\(", "real(", I);
-            return Regex.Replace(ddl, @"\bn?(?:var)?char\s*\(\s*\d+\s*\)", "$0 COLLATE NOCASE", I);
+            return Regex.Replace(ddl, @"\bn?(?:var)?char\s*\(\s*\d+\s*\)", "$0 COLLATE NOCASE", I) + triggers;
         }
 
         public string Translate(string sql)

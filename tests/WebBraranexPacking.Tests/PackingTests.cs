@@ -53,12 +53,17 @@ namespace WebBraranexPacking.Tests
             Assert.False(DataPacking.chk_packing_doc_no("D" + key));
             Assert.StartsWith("PK" + DateTime.Now.ToString("yyMM", new CultureInfo("en-US")), next);
 
-            string[] saved = DataPacking.SavePackingList(TestDb.PackingList(key));
+            // 20 pcs over pallets 1-3: QTY decimal(18,2) holds 6.67 on each pallet
+            SavePackingList pl = TestDb.PackingList(key);
+            pl.PackingListDes[0].QUANTITY = 20;
+            pl.PackingListDes[0].PALLET_NO = "1-3";
+            pl.PackingListDes[1].PALLET_NO = "4";
+            string[] saved = DataPacking.SavePackingList(pl);
             Assert.Equal(new[] { "true", next, "INV" + key, "D" + key }, saved);
             DataRow[] rows = Rows(next);
-            Assert.Equal(new[] { 1, 2, 3 }, rows.Select(r => (int)r["PALLET_NO"]));
-            Assert.Equal(new[] { 12.5m, 12.5m, 7m }, rows.Select(r => (decimal)r["QTY"]));
-            Assert.Equal(25m, rows[0]["QUANTITY"]);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, rows.Select(r => (int)r["PALLET_NO"]));
+            Assert.Equal(new[] { 6.67m, 6.67m, 6.67m, 7m }, rows.Select(r => (decimal)r["QTY"]));
+            Assert.Equal(20m, rows[0]["QUANTITY"]);
             Assert.Equal("C" + key, rows[0]["CUST_CD"]);
             Assert.Equal("S" + key, rows[0]["SHIP_TO_CD"]);
             Assert.True(DataPacking.chk_packing_doc_no("D" + key));
