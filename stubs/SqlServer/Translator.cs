@@ -42,6 +42,21 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "IFNULL(", I);
             sql = ForXml.Replace(sql, "(select group_concat($1, '') from $2)");
             List<string> tokens = Token.Matches(sql).Select(m => m.Value).ToList();
+            // TOP n: LIMIT n at the end of its select, before the parenthesis that closes a subquery.
+            for (int i = 0; i < tokens.Count; i++)
+            {
+                int n = Significant(tokens, i, 1);
+                if (tokens[i].Equals("TOP", StringComparison.OrdinalIgnoreCase) && n >= 0 && char.IsDigit(tokens[n][0]))
+                {
+                    int end = n + 1;
+                    for (int depth = 0; end < tokens.Count && (depth > 0 || tokens[end] != ")"); end++)
+                    {
+                        depth += tokens[end] == "(" ? 1 : tokens[end] == ")" ? -1 : 0;
+                    }
+                    tokens.Insert(end, " LIMIT " + tokens[n] + " ");
+                    tokens[i] = tokens[n] = " ";
+                }
+            }
             StringBuilder result = new StringBuilder();
             for (int i = 0; i < tokens.Count; i++)
             {

@@ -118,16 +118,19 @@ namespace WebBraranexPacking.Tests
         }
 
         [Fact]
-        public void UpdateSetsEveryRowOfTheList()
+        public void UpdateSetsEachPalletOfTheItemAndLeavesTheOthers()
         {
             string key = NewKey();
             TestDb.Invoice(key);
             SavePackingList pl = TestDb.PackingList(key);
             pl.DOC_NO = DataPacking.SavePackingList(pl)[1];
-            pl.PackingListDes = new List<PackingListDes> { new PackingListDes { PALLET_NO = "7", ITEM_NO = key + "B", MFG_NO = "M", QUANTITY = 2, PALLET_STATUS = "2" } };
+            pl.PackingListDes = new List<PackingListDes> { new PackingListDes { PALLET_NO = "1-2", ITEM_NO = key + "A", MFG_NO = "M", QUANTITY = 30, PALLET_STATUS = "2" } };
 
             Assert.True(DataPacking.dtUpatePackingList(pl, new MainClass.MainClass().GetConnectionPM()));
-            Assert.All(Rows(pl.DOC_NO), r => Assert.Equal(7, r["PALLET_NO"]));
+            DataRow[] rows = Rows(pl.DOC_NO);
+            Assert.Equal(new[] { 1, 2, 3 }, rows.Select(r => (int)r["PALLET_NO"]));
+            Assert.Equal(new[] { "M", "M", "MF" + key + "B" }, rows.Select(r => (string)r["MFG_NO"]));
+            Assert.Equal(new[] { 30m, 30m, 7m }, rows.Select(r => (decimal)r["QUANTITY"]));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace WebBraranexPacking.Tests
         readonly string root = Path.Combine(Path.GetTempPath(), "reprint" + Guid.NewGuid().ToString("N"));
         readonly string key = "R" + DateTime.Now.Ticks % 100000000;
         readonly string docNo;
-        readonly ReprintController controller = new ReprintController();
+        readonly ReprintController controller;
 
         public ReprintTests()
         {
@@ -33,14 +33,21 @@ namespace WebBraranexPacking.Tests
                     File.Copy(file, Path.Combine(root, dir, Path.GetFileName(file)));
                 }
             }
-            HttpCookie cookie = new HttpCookie("userInfo");
-            cookie["Name"] = "Test User";
-            cookie["Email"] = "tester@example.com";
-            cookie["UserName"] = "tester";
-            controller.ControllerContext = new ControllerContext(new FakeContext(root, cookie), new RouteData(), controller);
+            controller = Controller("tester");
 
             TestDb.Invoice(key);
             docNo = MainClass.DataPacking.SavePackingList(TestDb.PackingList(key))[1];
+        }
+
+        ReprintController Controller(string userName)
+        {
+            ReprintController reprint = new ReprintController();
+            HttpCookie cookie = new HttpCookie("userInfo");
+            cookie["Name"] = "Test User";
+            cookie["Email"] = "tester@example.com";
+            cookie["UserName"] = userName;
+            reprint.ControllerContext = new ControllerContext(new FakeContext(root, cookie), new RouteData(), reprint);
+            return reprint;
         }
 
         public void Dispose()
@@ -98,6 +105,11 @@ namespace WebBraranexPacking.Tests
             string rpFile = RpFile(controller.ReprintshppingMark("NONE" + key, docNo));
 
             Assert.DoesNotContain("| Bill ", Pdf(rpFile));
+
+            // another user's report, of a number with a slash: written in the reports folder, this user's kept
+            Assert.Equal("sm_NONE" + key + "_er", RpFile(Controller("er").ReprintshppingMark("2026/NONE" + key, docNo)));
+            Assert.StartsWith("%PDF", Pdf("sm_NONE" + key + "_er"));
+            Assert.StartsWith("%PDF", Pdf(rpFile));
         }
 
         [Fact]
@@ -114,6 +126,11 @@ namespace WebBraranexPacking.Tests
             string pdf = Pdf(rpFile);
             Assert.Contains("qr_code_img = ~/Content/Assets/image/qrcode/MF" + key + "B000040301_tester", pdf);
             Assert.Contains("Motor B | INV" + key + " | MF" + key + "B | 4 | PCS", pdf);
+
+            // another user's part sheet, of a number with a slash: written in the reports folder, this user's images kept
+            Assert.Equal("ps_INV" + key + "_er", RpFile(Controller("er").Reprintpartsheet("2026/INV" + key, docNo)));
+            Assert.StartsWith("%PDF", Pdf("ps_INV" + key + "_er"));
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(root, "Content", "Assets", "image", "qrcode")).Length);
         }
 
         [Fact]
@@ -123,6 +140,10 @@ namespace WebBraranexPacking.Tests
 
             Assert.Equal("sm_x" + key + "_tester", rpFile);
             Assert.Contains("(rpt_test.rpt)", Pdf(rpFile));
+
+            // another user's test report leaves this user's reports
+            Controller("er").ReprintTest("x" + key);
+            Assert.StartsWith("%PDF", Pdf(rpFile));
         }
 
         class FakeContext : HttpContextBase

@@ -64,11 +64,11 @@ namespace WebBraranexPacking.Controllers
             {
                 userFullName = cookie["Name"].ToString();
                 userEmail = cookie["Email"].ToString();
-                userName = cookie["UserName"].ToString();
+                userName = Path.GetFileName(cookie["UserName"].ToString());
             }
             //Delete OLD FILE
             DirectoryInfo diBefore = new DirectoryInfo(Server.MapPath("~/Reports/PDF/"));
-            FileInfo[] allFilesBefore = diBefore.GetFiles("sm_*" + userName + ".*");
+            FileInfo[] allFilesBefore = diBefore.GetFiles("sm_*_" + userName + ".*");
             List<String> oldfileBefore = new List<String>();
             foreach (FileInfo fi in allFilesBefore)
             {
@@ -86,7 +86,7 @@ namespace WebBraranexPacking.Controllers
             crp.SetDataSource(dt);
 
             //Rename name
-            SHIP_MARK = "sm_" + shippmark + "_" + userName;
+            SHIP_MARK = "sm_" + Path.GetFileName(shippmark) + "_" + userName;
 
             string filename = SHIP_MARK + ".pdf";
 
@@ -132,12 +132,12 @@ namespace WebBraranexPacking.Controllers
             {
                 userFullName = cookie["Name"].ToString();
                 userEmail = cookie["Email"].ToString();
-                userName = cookie["UserName"].ToString();
+                userName = Path.GetFileName(cookie["UserName"].ToString());
             }
 
             //Delete OLD FILE
             DirectoryInfo diBefore = new DirectoryInfo(Server.MapPath(folderPath));
-            FileInfo[] allFilesBefore = diBefore.GetFiles("*" + userName + "*.*");
+            FileInfo[] allFilesBefore = diBefore.GetFiles("*_" + userName + "??????????????.*");
             List<String> oldfileBefore = new List<String>();
             foreach (FileInfo fi in allFilesBefore)
             {
@@ -179,7 +179,7 @@ namespace WebBraranexPacking.Controllers
 
             //Delete OLD FILE
             DirectoryInfo diBefore2 = new DirectoryInfo(Server.MapPath("~/Reports/PDF/"));
-            FileInfo[] allFilesBefore2 = diBefore2.GetFiles("ps_*" + userName + ".*");
+            FileInfo[] allFilesBefore2 = diBefore2.GetFiles("ps_*_" + userName + ".*");
             List<String> oldfileBefore2 = new List<String>();
             foreach (FileInfo fi in allFilesBefore2)
             {
@@ -197,7 +197,7 @@ namespace WebBraranexPacking.Controllers
             crp.SetDataSource(dt);
             crp.SetParameterValue("qr_code_img", folderPath+PARTSHEET);
 
-            PARTSHEET = "ps_" + partsheet + "_" + userName;
+            PARTSHEET = "ps_" + Path.GetFileName(partsheet) + "_" + userName;
 
             string filename = PARTSHEET + ".pdf";
 
@@ -258,11 +258,11 @@ namespace WebBraranexPacking.Controllers
             {
                 userFullName = cookie["Name"].ToString();
                 userEmail = cookie["Email"].ToString();
-                userName = cookie["UserName"].ToString();
+                userName = Path.GetFileName(cookie["UserName"].ToString());
             }
             //Delete OLD FILE
             DirectoryInfo diBefore = new DirectoryInfo(Server.MapPath("~/Reports/PDF/"));
-            FileInfo[] allFilesBefore = diBefore.GetFiles("*" + userName + ".*");
+            FileInfo[] allFilesBefore = diBefore.GetFiles("*_" + userName + ".*");
             List<String> oldfileBefore = new List<String>();
             foreach (FileInfo fi in allFilesBefore)
             {
@@ -279,7 +279,7 @@ namespace WebBraranexPacking.Controllers
             crp.Load(Path.Combine(Server.MapPath("~/Reporting"), "rpt_test.rpt"));
 
             //Rename name
-            TEST = "sm_" + test + "_" + userName;
+            TEST = "sm_" + Path.GetFileName(test) + "_" + userName;
 
             string filename = TEST + ".pdf";
 

@@ -49,9 +49,9 @@ namespace WebBraranexPacking.MainClass
                             (select CUST_DESC from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.ship_to =CUSTOMER_MASTER.CUST_CD and txn_invoice_pm.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as ship_name,
                             (select [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.ship_to =CUSTOMER_MASTER.CUST_CD  and txn_invoice_pm.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD) as ship_address,
                             (select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.ship_to =CUSTOMER_MASTER.CUST_CD and txn_invoice_pm.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as ship_attn,
-                            (select CUST_DESC from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_name,
-                            (select [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_address,
-                            (select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_attn, 
+                            (select top 1 CUST_DESC from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_name,
+                            (select top 1 [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_address,
+                            (select top 1 CUST_ATTN from PM.dbo.CUSTOMER_MASTER where txn_invoice_pm.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_attn, 
                       FORMAT(document_date, 'dd-MMM-yyyy') as document_dates ,FORMAT(sailing_on_about, 'dd-MMM-yyyy') as sailing_on_abouts,FORMAT(eta_on_about, 'dd-MMM-yyyy') as eta_on_abouts, 
                       (select DOC_NO from pm.dbo.EXT_PACKING_LIST  where txn_invoice_pm.document_no=EXT_PACKING_LIST.document_no group by DOC_NO) as doc_no,FORMAT(delivery_day, 'dd-MMM-yyyy') as delivery_days, *
                     from txn_invoice_pm where document_no =" + mm.QT(inv);
@@ -125,6 +125,7 @@ namespace WebBraranexPacking.MainClass
         public static bool dtUpdateInvsCanc(SavePackingList pl, SqlConnection cnn)
         {
             bool blResult = false;
+            bool blFailed = false;
             string mySql = "";
             string CALCULATE = "";
             if (pl.CALCULATE == "normal")
@@ -140,7 +141,7 @@ namespace WebBraranexPacking.MainClass
                 foreach (InvoiceListCancel ds in pl.InvoiceListCancel)
                 {
                     #region
-                    mySql += "UPDATE txnln_invoice_pm ";
+                    mySql = "UPDATE txnln_invoice_pm ";
                     mySql += "SET item_status = " + mm.QT(CALCULATE) + "";
                     mySql += ", lastedit_by = " + mm.QT(pl.CREATE_ID) + "";
                     mySql += ", lastedit_date = GETDATE()";
@@ -158,6 +159,7 @@ namespace WebBraranexPacking.MainClass
                     catch (Exception ex)
                     {
                         blResult = false;
+                        blFailed = true;
                     }
                 }
             }
@@ -181,7 +183,7 @@ namespace WebBraranexPacking.MainClass
                     blResult = false;
                 }
             }
-            return blResult;
+            return blResult && !blFailed;
         }
         public static DataTable dtListInvoicePrint(string invoice, string document_no, string doc_no)
         {
@@ -197,11 +199,11 @@ namespace WebBraranexPacking.MainClass
 	                  ,(select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t1.ship_to =CUSTOMER_MASTER.CUST_CD and t1.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as ship_attn
 	                  ,(select CUST_NAME from PM.dbo.CUSTOMER_MASTER where t1.ship_to =CUSTOMER_MASTER.CUST_CD and t1.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as cust_name
                       ,t1.bill_to
-	                  ,(select CUST_DESC from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_name
-                      ,(select STATE +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_address
-	                  ,(select TELNO from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_tel 
-	                  ,(select FAXNO from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_fax 
-	                  ,(select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD ) as bill_attn 
+	                  ,(select top 1 CUST_DESC from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_name
+                      ,(select top 1 STATE +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_address
+	                  ,(select top 1 TELNO from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_tel 
+	                  ,(select top 1 FAXNO from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_fax 
+	                  ,(select top 1 CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t1.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as bill_attn 
 	                  ,FORMAT(t1.document_date, 'MMM dd,yyyy') as document_dates 
 	                  ,FORMAT(t1.sailing_on_about, 'dd/MMM/yyyy') as sailing_on_abouts
 	                  ,FORMAT(t1.eta_on_about, 'dd/MMM/yyyy') as eta_on_abouts 

@@ -44,13 +44,14 @@ namespace WebBraranexPacking.MainClass
         public static bool dtUpdateInvsDes(SavePackingList pl, SqlConnection cnn)
         {
             bool blResult = false;
+            bool blFailed = false;
             string mySql = "";
             if (pl.InvoiceListDes.Count > 0)
             {
                 foreach (InvoiceListDes ds in pl.InvoiceListDes)
                 {
                     #region
-                    mySql += "UPDATE txnln_invoice_pm ";
+                    mySql = "UPDATE txnln_invoice_pm ";
                     mySql += "SET order_no = " + mm.QT(ds.ORDER_NO) + "";
                     mySql += ", original_price =" + ds.UNIT_PRICE + "";
                     mySql += ", unit_price =" + ds.UNIT_PRICE + "";
@@ -71,12 +72,13 @@ namespace WebBraranexPacking.MainClass
                     catch (Exception ex)
                     {
                         blResult = false;
+                        blFailed = true;
                     }
                 }
               
             }
            
-            return blResult;
+            return blResult && !blFailed;
         }
         public static bool UpdateInvsDesQty(InvoiceDesQty ins)
         {
@@ -85,11 +87,12 @@ namespace WebBraranexPacking.MainClass
         public static bool dtUpdateInvsDesQty(InvoiceDesQty ins, SqlConnection cnn)
         {
             bool blResult = false;
+            bool blFailed = false;
             string mySql = "";
             foreach (InvoiceDesListQty ds in ins.InvoiceDesListQty)
             {
                 #region
-                mySql += "UPDATE txnln_invoice_pm ";
+                mySql = "UPDATE txnln_invoice_pm ";
                 mySql += "SET original_price =" + ds.unit_price + "";
                 mySql += ", unit_price =" + ds.unit_price + "";
                 if (ds.quantity == 0.00M)
@@ -116,10 +119,11 @@ namespace WebBraranexPacking.MainClass
                 catch (Exception ex)
                 {
                     blResult = false;
+                    blFailed = true;
                 }
             }
 
-            return blResult;
+            return blResult && !blFailed;
         }
     }
 }

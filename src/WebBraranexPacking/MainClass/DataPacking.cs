@@ -542,6 +542,7 @@ sql = " SELECT \r\n" +
         public static bool dtSavePackingList(SavePackingList pl, SqlConnection cnn)
         {
             bool status = false;
+            bool failed = false;
             string sql = "";
             foreach (PackingListDes i in pl.PackingListDes)
             {
@@ -630,6 +631,7 @@ sql = " SELECT \r\n" +
                         catch (Exception ex)
                         {
                             status = false;
+                            failed = true;
 
 
                         }
@@ -638,12 +640,13 @@ sql = " SELECT \r\n" +
                 
             }
            
-            return status;
+            return status && !failed;
         }
 
         public static bool dtUpatePackingList(SavePackingList pl, SqlConnection cnn)
         {
             bool status = false;
+            bool failed = false;
             string sql = "";
             foreach (PackingListDes i in pl.PackingListDes)
             {
@@ -662,7 +665,7 @@ sql = " SELECT \r\n" +
                 string[] ship_to = pl.SHIP_TO_CD.Split('|');
                 for (int j = end; j <= start; j++)
                 {
-                    sql += " UPDATE EXT_PACKING_LIST ";
+                    sql = " UPDATE EXT_PACKING_LIST ";
                     sql += " SET INVOICE_NO = " + mm.QT(pl.INVOICE_NO);
                     sql += ", PALLET_NO = " + j.ToString();
                     sql += ", BOX_NO = " + j.ToString();
@@ -685,7 +688,7 @@ sql = " SELECT \r\n" +
                     sql += ", ORDER_NO_LIST = " + mm.QT(i.ORDER_NO_LIST);
                     sql += ", LASTEDIT_BY = " + mm.QT(pl.CREATE_ID);
                     sql += ", LASTEDIT_DATE = GETDATE()";
-                    sql += " WHERE DOC_NO= " + mm.QT(pl.DOC_NO);
+                    sql += " WHERE DOC_NO= " + mm.QT(pl.DOC_NO) + " and PALLET_NO = " + j.ToString() + " and ITEM_NO = " + mm.QT(i.ITEM_NO);
                     SqlCommand cmdd = new SqlCommand(sql, cnn);
                     try
                     {
@@ -696,6 +699,7 @@ sql = " SELECT \r\n" +
                     catch (Exception ex)
                     {
                         status = false;
+                        failed = true;
 
 
                     }
@@ -703,7 +707,7 @@ sql = " SELECT \r\n" +
 
             }
 
-            return status;
+            return status && !failed;
         }
         public static bool dtDeletePackingList(SavePackingList pl, SqlConnection cnn)
         {
@@ -742,11 +746,11 @@ sql = " SELECT \r\n" +
 " (select FAXNO from CUSTOMER_MASTER where t4.ship_to =CUSTOMER_MASTER.CUST_CD and t4.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_FAX,\r\n" +
 " (select CUST_ATTN from CUSTOMER_MASTER where t4.ship_to =CUSTOMER_MASTER.CUST_CD and t4.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_ATTN,\r\n" +
 " (select CUST_NAME from CUSTOMER_MASTER where t4.ship_to =CUSTOMER_MASTER.CUST_CD and t4.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as CUST_NAME,\r\n" +
-" (select CUST_DESC from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_NAME,\r\n" +
-" (select [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD  ) as BILL_ADDRESS,\r\n" +
-" (select TELNO from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_TEL, \r\n" +
-" (select FAXNO from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_FAX, \r\n" +
-" (select CUST_ATTN from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_ATTN, \r\n" +
+" (select top 1 CUST_DESC from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_NAME,\r\n" +
+" (select top 1 [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD  ) as BILL_ADDRESS,\r\n" +
+" (select top 1 TELNO from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_TEL, \r\n" +
+" (select top 1 FAXNO from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_FAX, \r\n" +
+" (select top 1 CUST_ATTN from CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_ATTN, \r\n" +
 "FORMAT(t4.document_date, 'MMM dd,yyyy') as DOCUMENT_DATES ,\r\n" +
 "FORMAT(t4.sailing_on_about, 'dd/MMM/yyyy') as SAILING_ON_ABOUTS,\r\n" +
 "FORMAT(t4.eta_on_about, 'dd/MMM/yyyy') as ETA_ON_ABOUTS\r\n" +
@@ -813,11 +817,11 @@ sql = " SELECT \r\n" +
 " (select FAXNO from CUSTOMER_MASTER where t5.ship_to =CUSTOMER_MASTER.CUST_CD and t5.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_FAX,\r\n" +
 " (select CUST_ATTN from CUSTOMER_MASTER where t5.ship_to =CUSTOMER_MASTER.CUST_CD and t5.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_ATTN,\r\n" +
 " (select CUST_NAME from CUSTOMER_MASTER where t5.ship_to =CUSTOMER_MASTER.CUST_CD and t5.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as CUST_NAME,\r\n" +
-" (select CUST_DESC from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_NAME,\r\n" +
-" (select [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD  ) as BILL_ADDRESS,\r\n" +
-" (select TELNO from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_TEL, \r\n" +
-" (select FAXNO from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_FAX, \r\n" +
-" (select CUST_ATTN from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_ATTN, \r\n" +
+" (select top 1 CUST_DESC from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_NAME,\r\n" +
+" (select top 1 [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD  ) as BILL_ADDRESS,\r\n" +
+" (select top 1 TELNO from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_TEL, \r\n" +
+" (select top 1 FAXNO from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_FAX, \r\n" +
+" (select top 1 CUST_ATTN from CUSTOMER_MASTER where t5.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_ATTN, \r\n" +
 "FORMAT(t5.document_date, 'MMM dd,yyyy') as DOCUMENT_DATES ,\r\n" +
 "FORMAT(t5.sailing_on_about, 'dd/MMM/yyyy') as SAILING_ON_ABOUTS,\r\n" +
 "FORMAT(t5.eta_on_about, 'dd/MMM/yyyy') as ETA_ON_ABOUTS\r\n" +
@@ -936,11 +940,11 @@ sql = " SELECT \r\n" +
 " (select FAXNO from PM.dbo.CUSTOMER_MASTER where t4.ship_to =CUSTOMER_MASTER.CUST_CD and t4.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_FAX,\r\n" +
 " (select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t4.ship_to =CUSTOMER_MASTER.CUST_CD and t4.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_ATTN,\r\n" +
 " (select CUST_NAME from PM.dbo.CUSTOMER_MASTER where t4.ship_to =CUSTOMER_MASTER.CUST_CD and t4.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as CUST_NAME,\r\n" +
-" (select CUST_DESC from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_NAME,\r\n" +
-" (select [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD  ) as BILL_ADDRESS,\r\n" +
-" (select TELNO from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_TEL, \r\n" +
-" (select FAXNO from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_FAX, \r\n" +
-" (select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_ATTN, \r\n" +
+" (select top 1 CUST_DESC from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_NAME,\r\n" +
+" (select top 1 [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD  ) as BILL_ADDRESS,\r\n" +
+" (select top 1 TELNO from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_TEL, \r\n" +
+" (select top 1 FAXNO from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_FAX, \r\n" +
+" (select top 1 CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t4.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_ATTN, \r\n" +
 "FORMAT(t4.document_date, 'MMM dd,yyyy') as DOCUMENT_DATES ,\r\n" +
 "FORMAT(t4.sailing_on_about, 'dd/MMM/yyyy') as SAILING_ON_ABOUTS,\r\n" +
 "FORMAT(t4.eta_on_about, 'dd/MMM/yyyy') as ETA_ON_ABOUTS\r\n" +
@@ -1003,11 +1007,11 @@ sql = " SELECT \r\n" +
 " (select FAXNO from PM.dbo.CUSTOMER_MASTER where t6.ship_to =CUSTOMER_MASTER.CUST_CD and t6.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_FAX,\r\n" +
 " (select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t6.ship_to =CUSTOMER_MASTER.CUST_CD and t6.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as SHIP_ATTN,\r\n" +
 " (select CUST_NAME from PM.dbo.CUSTOMER_MASTER where t6.ship_to =CUSTOMER_MASTER.CUST_CD and t6.cust_sub_cd=CUSTOMER_MASTER.CUST_SUB_CD ) as CUST_NAME,\r\n" +
-" (select CUST_DESC from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_NAME,\r\n" +
-" (select [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD  ) as BILL_ADDRESS,\r\n" +
-" (select TELNO from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_TEL, \r\n" +
-" (select FAXNO from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_FAX, \r\n" +
-" (select CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD ) as BILL_ATTN, \r\n" +
+" (select top 1 CUST_DESC from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_NAME,\r\n" +
+" (select top 1 [STATE] +' '+ ADDRESS1 +' '+ ADDRESS2 +' '+ADDRESS3+' '+ ADDRESS4 from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD  ) as BILL_ADDRESS,\r\n" +
+" (select top 1 TELNO from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_TEL, \r\n" +
+" (select top 1 FAXNO from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_FAX, \r\n" +
+" (select top 1 CUST_ATTN from PM.dbo.CUSTOMER_MASTER where t6.bill_to =CUSTOMER_MASTER.CUST_CD order by CUST_SUB_CD ) as BILL_ATTN, \r\n" +
 "FORMAT(t6.document_date, 'MMM dd,yyyy') as DOCUMENT_DATES ,\r\n" +
 "FORMAT(t6.sailing_on_about, 'dd/MMM/yyyy') as SAILING_ON_ABOUTS,\r\n" +
 "FORMAT(t6.eta_on_about, 'dd/MMM/yyyy') as ETA_ON_ABOUTS\r\n" +
