@@ -549,22 +549,22 @@ sql = " SELECT \r\n" +
                 if (i.QUANTITY != 0)
                 {
                     string[] p_list = i.PALLET_NO.Split('-');
-                    int start = 0;
-                    int end = Convert.ToInt32(p_list[0]);
+                    int end = 0;
+                    int start = Convert.ToInt32(p_list[0]);
                     decimal qty = 0;
                     if (p_list.Length > 1)
                     {
-                        start = Convert.ToInt32(p_list[1]);
+                        end = Convert.ToInt32(p_list[1]);
                         qty = i.QUANTITY / ((Convert.ToInt32(p_list[1])) - (Convert.ToInt32(p_list[0])) + 1);
                     }
                     else
                     {
-                        start = Convert.ToInt32(p_list[0]);
+                        end = Convert.ToInt32(p_list[0]);
                         qty = i.QUANTITY;
                     }
                     string[] cust_cd = pl.CUST_CD.Split('|');
                     string[] ship_to = pl.SHIP_TO_CD.Split('|');
-                    for (int j = end; j <= start; j++)
+                    for (int j = start; j <= end; j++)
                     {
                         sql = " insert into EXT_PACKING_LIST \r\n" +
                               "                         ([DOC_NO]\r\n" +
@@ -651,19 +651,19 @@ sql = " SELECT \r\n" +
             foreach (PackingListDes i in pl.PackingListDes)
             {
                 string[] p_list = i.PALLET_NO.Split('-');
-                int start = 0;
-                int end = Convert.ToInt32(p_list[0]);
+                int end = 0;
+                int start = Convert.ToInt32(p_list[0]);
                 if (p_list.Length > 1)
                 {
-                    start = Convert.ToInt32(p_list[1]);
+                    end = Convert.ToInt32(p_list[1]);
                 }
                 else
                 {
-                    start = Convert.ToInt32(p_list[0]);
+                    end = Convert.ToInt32(p_list[0]);
                 }
                 string[] cust_cd = pl.CUST_CD.Split('|');
                 string[] ship_to = pl.SHIP_TO_CD.Split('|');
-                for (int j = end; j <= start; j++)
+                for (int j = start; j <= end; j++)
                 {
                     sql = " UPDATE EXT_PACKING_LIST ";
                     sql += " SET INVOICE_NO = " + mm.QT(pl.INVOICE_NO);
