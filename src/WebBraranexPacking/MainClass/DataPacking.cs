@@ -462,10 +462,10 @@ sql = " SELECT \r\n" +
         {
             DateTime thisDay = DateTime.Now;
             string  preDoc  =  "PK" + thisDay.ToString("yyMM", new CultureInfo("en-US")) ;
-            string doc = "";
-            doc = " select max(DOC_NO) mx from EXT_PACKING_LIST where  FORMAT(CREATE_DATE,'MM/yyyy') = FORMAT(GETDATE(),'MM/yyyy') group by DOC_NO order by DOC_NO desc ";
+            string sql = "";
+            sql = " select max(DOC_NO) mx from EXT_PACKING_LIST where  FORMAT(CREATE_DATE,'MM/yyyy') = FORMAT(GETDATE(),'MM/yyyy') group by DOC_NO order by DOC_NO desc ";
             DataTable dt = new DataTable();
-            dt = mm.dtDataPM(doc);
+            dt = mm.dtDataPM(sql);
             int num_doc = 0;
             if (dt.Rows.Count > 0)
             {
@@ -532,8 +532,8 @@ sql = " SELECT \r\n" +
                    
                 }
             }
-            string[] ss = { str, pl.DOC_NO,pl.INVOICE_NO,pl.DOCUMENT_NO };
-            return ss;
+            string[] result = { str, pl.DOC_NO,pl.INVOICE_NO,pl.DOCUMENT_NO };
+            return result;
         }
 
 
@@ -621,10 +621,10 @@ sql = " SELECT \r\n" +
                         sql += ",GETDATE()";
                         sql += ")";
 
-                        SqlCommand cmdd = new SqlCommand(sql, cnn);
+                        SqlCommand cmd = new SqlCommand(sql, cnn);
                         try
                         {
-                            cmdd.ExecuteNonQuery();
+                            cmd.ExecuteNonQuery();
 
                             status = true;
                         }
@@ -689,10 +689,10 @@ sql = " SELECT \r\n" +
                     sql += ", LASTEDIT_BY = " + mm.QT(pl.CREATE_ID);
                     sql += ", LASTEDIT_DATE = GETDATE()";
                     sql += " WHERE DOC_NO= " + mm.QT(pl.DOC_NO) + " and PALLET_NO = " + j.ToString() + " and ITEM_NO = " + mm.QT(i.ITEM_NO);
-                    SqlCommand cmdd = new SqlCommand(sql, cnn);
+                    SqlCommand cmd = new SqlCommand(sql, cnn);
                     try
                     {
-                        cmdd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
 
                         status = true;
                     }
@@ -716,10 +716,10 @@ sql = " SELECT \r\n" +
 
             sql += " DELETE EXT_PACKING_LIST ";
             sql += " WHERE DOC_NO= " + mm.QT(pl.DOC_NO);
-            SqlCommand cmdd = new SqlCommand(sql, cnn);
+            SqlCommand cmd = new SqlCommand(sql, cnn);
             try
             {
-                cmdd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
 
                 status = true;
             }
