@@ -61,23 +61,23 @@ namespace WebBraranexPacking.MainClass
         {
             string mySql = "";
             mySql = @" SELECT distinct [DOCUMENT_NO] FROM [PM].[dbo].[EXT_PACKING_LIST] where DOC_NO =" + mm.QT(doc_no);
-            DataTable dtCatagory = new DataTable();
+            DataTable dt = new DataTable();
 
-            dtCatagory = mm.dtDataPM(mySql);
-            return dtCatagory.Rows[0]["DOCUMENT_NO"].ToString();
+            dt = mm.dtDataPM(mySql);
+            return dt.Rows[0]["DOCUMENT_NO"].ToString();
         }
         public static bool dtUpdateInvs(SavePackingList pl, SqlConnection cnn)
         {
             string mySql = "";
             bool blResult = false;
-            string[] SplitC;
-            string[] SplitS;
-            SplitC = pl.CUST_CD.Split('|');
-            SplitS = pl.SHIP_TO_CD.Split('|');
+            string[] cust_cd;
+            string[] ship_to;
+            cust_cd = pl.CUST_CD.Split('|');
+            ship_to = pl.SHIP_TO_CD.Split('|');
             #region
             mySql += " UPDATE txn_invoice_pm ";
-            mySql += " SET ship_to = " + mm.QT(SplitS[0]) + "";
-            mySql += ", bill_to = " + mm.QT(SplitC[0]) + "";
+            mySql += " SET ship_to = " + mm.QT(ship_to[0]) + "";
+            mySql += ", bill_to = " + mm.QT(cust_cd[0]) + "";
             mySql += ", shipping_mark = " + mm.QT(pl.SHIPPING_MARK) + "";
             mySql += ", from_name = " + mm.QT(pl.FORM_NAME) + "";
             mySql += ", via = " + mm.QT(pl.VIA) + "";
@@ -294,10 +294,10 @@ namespace WebBraranexPacking.MainClass
         {
             string mySql = "";
             mySql = @" SELECT count(distinct document_no) as count_inv FROM [NSTDWH].[dbo].[txn_invoice_pm] where   MONTH(document_date) =  MONTH(getdate()) and YEAR(document_date) = YEAR(getdate()) ";
-            DataTable dtCatagory = new DataTable();
+            DataTable dt = new DataTable();
 
-            dtCatagory = mm.dtDataPM(mySql);
-            return Convert.ToInt32(dtCatagory.Rows[0]["count_inv"].ToString());
+            dt = mm.dtDataPM(mySql);
+            return Convert.ToInt32(dt.Rows[0]["count_inv"].ToString());
         }
 
     }
