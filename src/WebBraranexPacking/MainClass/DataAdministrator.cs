@@ -32,25 +32,25 @@ namespace WebBraranexPacking.MainClass
             return mm.dtDataINV(sql);
         }
         public static string dtGenDocNoMax(Administrator admin) {
-            string YY = "";
+            string prefix = "";
             if (admin.Type_user == "admin")
             {
-                YY = "1";
+                prefix = "1";
             }
             else
             {
-                YY = "2";
+                prefix = "2";
             }
             string sql = "";
             sql = " select max(Code) mx from tbl_employee  ";
             if (admin.Type_user == "admin")
             {
-                YY = "1";
+                prefix = "1";
                 sql = sql + " where Type_user ='admin'";
             }
             else
             {
-                YY = "2";
+                prefix = "2";
                 sql = sql + " where Type_user ='user'";
             }
                
@@ -73,28 +73,28 @@ namespace WebBraranexPacking.MainClass
             {
                 Num = 1;
             }
-            return YY + Num.ToString("000");
+            return prefix + Num.ToString("000");
         }
 
         public static bool SaveAddUsers (Administrator admin)
         {
             admin.Code = dtGenDocNoMax(admin);
-            bool CC = false;
+            bool blResult = false;
             if (admin.Id == 0)
             {
                 
-                CC = dtSaveUser(admin, mm.GetConnectionINV());
+                blResult = dtSaveUser(admin, mm.GetConnectionINV());
             }
             else
             {
-                CC = dtUpdateUser(admin, mm.GetConnectionINV());
+                blResult = dtUpdateUser(admin, mm.GetConnectionINV());
             }
             
-            return CC;
+            return blResult;
         }
         public static bool dtSaveUser(Administrator admin, SqlConnection cnn)
         {
-            bool CC = false;
+            bool blResult = false;
             string sql = "";
             sql = " insert into tbl_employee \r\n                    (Code\r\n                   ,FirstName\r\n                   ,LastName\r\n                   ,Username\r\n                   ,Password\r\n                   ,Create_Date\r\n                   ,Create_By\r\n                   ,Update_Date\r\n                   ,Update_By\r\n                   ,Email\r\n                   ,Status\r\n                   ,Type_user) ";
             sql += " VALUES (";
@@ -116,16 +116,16 @@ namespace WebBraranexPacking.MainClass
             try
             {
                 cm.ExecuteNonQuery();
-                CC = true;
+                blResult = true;
             }
             catch (Exception) {
-                CC = false;
+                blResult = false;
             }
-            return CC;
+            return blResult;
         }
         public static bool dtUpdateUser (Administrator admin, SqlConnection cnn)
         {
-            bool CC = false;
+            bool blResult = false;
             string sql = "";
             sql = " update tbl_employee set ";
             sql = sql + " FirstName =" + mm.QT(admin.FirstName);
@@ -141,12 +141,12 @@ namespace WebBraranexPacking.MainClass
             try
             {
                 cm.ExecuteNonQuery();
-                CC = true;
+                blResult = true;
             }
             catch (Exception) {
-                CC = false;
+                blResult = false;
             }
-            return CC;
+            return blResult;
         }
         public static bool DelUsers (int Id)
         {
@@ -155,18 +155,18 @@ namespace WebBraranexPacking.MainClass
         public static bool dtDelUsers (int Id, SqlConnection cnn)
         {
             string sql = "";
-            bool CC = false;
+            bool blResult = false;
             sql = " delete from  tbl_employee where Id='"+Id.ToString()+"' ";
             SqlCommand cm = new SqlCommand(sql, cnn);
             try
             {
                 cm.ExecuteNonQuery();
-                CC = true;
+                blResult = true;
             }
             catch (Exception) {
-                CC = false;
+                blResult = false;
             }
-            return CC;
+            return blResult;
         }
 
     }
