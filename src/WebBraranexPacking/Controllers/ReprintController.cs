@@ -69,7 +69,6 @@ namespace WebBraranexPacking.Controllers
             //Delete OLD FILE
             DirectoryInfo diBefore = new DirectoryInfo(Server.MapPath("~/Reports/PDF/"));
             FileInfo[] allFilesBefore = diBefore.GetFiles("sm_*_" + userName + ".*");
-            List<String> oldfileBefore = new List<String>();
             foreach (FileInfo fi in allFilesBefore)
             {
                 FileInfo beforefile = new FileInfo(Server.MapPath("~/Reports/PDF/" + fi.Name));
@@ -123,7 +122,7 @@ namespace WebBraranexPacking.Controllers
             dt.Columns.Add(new System.Data.DataColumn("QRCODE_BYTE", typeof(byte[])));
 
             int MAX_PALLET = Convert.ToInt32(dt.AsEnumerable().Max(row => row["MAX_PALLET_NO"]));
-            string merfg = "";
+            string qrmsg = "";
 
 
             //Get session user 
@@ -138,7 +137,6 @@ namespace WebBraranexPacking.Controllers
             //Delete OLD FILE
             DirectoryInfo diBefore = new DirectoryInfo(Server.MapPath(folderPath));
             FileInfo[] allFilesBefore = diBefore.GetFiles("*_" + userName + "??????????????.*");
-            List<String> oldfileBefore = new List<String>();
             foreach (FileInfo fi in allFilesBefore)
             {
                 FileInfo beforefile = new FileInfo(Server.MapPath(folderPath + fi.Name));
@@ -154,10 +152,10 @@ namespace WebBraranexPacking.Controllers
             foreach (DataRow row in dt.Rows)
             {
                 int quantity = Convert.ToInt32(row["QUANTITY"]);
-                merfg = row["MFG_NO"].ToString()+quantity.ToString("D5")+((int)row["MIN_PALLET_NO"]).ToString("D2")+"01";
-                PARTSHEET = merfg  + "_" + userName + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
+                qrmsg = row["MFG_NO"].ToString()+quantity.ToString("D5")+((int)row["MIN_PALLET_NO"]).ToString("D2")+"01";
+                PARTSHEET = qrmsg  + "_" + userName + DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
 
-                var qr_code = GenerateQrCode(merfg);
+                var qr_code = GenerateQrCode(qrmsg);
                 row["QRCODE_PART"] = folderPath+PARTSHEET;
 
                 string genPath = Path.Combine(Server.MapPath(folderPath), PARTSHEET);
@@ -180,7 +178,6 @@ namespace WebBraranexPacking.Controllers
             //Delete OLD FILE
             DirectoryInfo diBefore2 = new DirectoryInfo(Server.MapPath("~/Reports/PDF/"));
             FileInfo[] allFilesBefore2 = diBefore2.GetFiles("ps_*_" + userName + ".*");
-            List<String> oldfileBefore2 = new List<String>();
             foreach (FileInfo fi in allFilesBefore2)
             {
                 FileInfo beforefile = new FileInfo(Server.MapPath("~/Reports/PDF/" + fi.Name));
@@ -225,9 +222,8 @@ namespace WebBraranexPacking.Controllers
         {
 
 
-            string codeText = qrmsg;
             QRCodeGenerator qrGenerator = new QRCodeGenerator();
-            QRCodeData qrCodeData = qrGenerator.CreateQrCode(codeText, QRCodeGenerator.ECCLevel.Q);
+            QRCodeData qrCodeData = qrGenerator.CreateQrCode(qrmsg, QRCodeGenerator.ECCLevel.Q);
             QRCode qrCode = new QRCode(qrCodeData);
             Bitmap qrCodeImage = qrCode.GetGraphic(5);
 
@@ -263,7 +259,6 @@ namespace WebBraranexPacking.Controllers
             //Delete OLD FILE
             DirectoryInfo diBefore = new DirectoryInfo(Server.MapPath("~/Reports/PDF/"));
             FileInfo[] allFilesBefore = diBefore.GetFiles("*_" + userName + ".*");
-            List<String> oldfileBefore = new List<String>();
             foreach (FileInfo fi in allFilesBefore)
             {
                 FileInfo beforefile = new FileInfo(Server.MapPath("~/Reports/PDF/" + fi.Name));
